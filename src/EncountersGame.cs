@@ -72,7 +72,7 @@ public class EncountersGame : MonoBehaviour
     private int currentHint;
 
     private float timeToChangeLevel;
-    private float currentDifficulty;
+    private float currentDifficulty = 1;
 
     private bool pause;
     private bool gamestarted;
@@ -124,6 +124,8 @@ public class EncountersGame : MonoBehaviour
         defeatS = Resources.Load<AudioClip>("Sounds/LoseJingle");
         buttonS = Resources.Load<AudioClip>("Sounds/Button_Push");
 
+        soundSource.mute = GameData.soundEnable == 0;
+        musicSource.mute = GameData.musicEnable == 0;
         musicSource.clip = music;
         musicSource.Play();
 
