@@ -83,7 +83,7 @@ namespace Facebook
 				else
 					result.Error = "unknown graph path " + path;
 			}
-			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is FormatException)
 			{
 				result.Error = e.Message;
 			}
