@@ -828,7 +828,6 @@ public class EncountersGame : MonoBehaviour
         {
             EventHandler<EventArgs> handler = delegate (System.Object sender, EventArgs args)
             {
-                GameData.selectedEncounter++;
                 Application.LoadLevel(1);
                 ShowAds.loadInterstitial();
             };

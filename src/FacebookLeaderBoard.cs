@@ -98,7 +98,12 @@ public class FacebookLeaderBoard : MonoBehaviour {
 					//get the scores here
 					loadScores();
 				}
-			}, (value)=> catchError(value));
+			}, (value)=>
+			{
+				catchError(value);
+				Destroy(loadingPrefab.gameObject);
+				Destroy(this.gameObject);
+			});
 	}
 
 	void loadScores()
@@ -136,7 +141,12 @@ public class FacebookLeaderBoard : MonoBehaviour {
 
 				}
 			},
-			(value)=>catchError(value));
+			(value)=>
+			{
+				catchError(value);
+				Destroy(loadingPrefab.gameObject);
+				Destroy(this.gameObject);
+			});
 	}
 
 	void catchError(string errorString)

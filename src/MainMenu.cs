@@ -55,8 +55,8 @@ public class MainMenu : MonoBehaviour
 
 
 		// Buttons from index 1 up to currentEncounter-1 are unlocked; a button at child index i
-		// starts encounter i+1.
-		for(int i=1; i<GameData.currentEncounter; i++)
+		// starts encounter i+1; once the last one is cleared, currentEncounter is past the last button.
+		for(int i=1; i<GameData.currentEncounter && i<GameData.totalEncounters; i++)
 		{
 			GameObject btn = encountersContent.transform.GetChild(i).gameObject;
 
@@ -77,7 +77,7 @@ public class MainMenu : MonoBehaviour
 			btn.transform.GetChild(3).gameObject.SetActive(false);
 
 			// Stars go on the previous button, child i-1, because stars[i-1] belongs to encounter
-			// i; the last unlocked encounter never gets its stars drawn here.
+			// i; the last unlocked encounter gets its stars after the loop.
 			GameObject contato = encountersContent.transform.GetChild(i-1).gameObject;
 
 			Transform _starsTRS = contato.transform.GetChild(1);
@@ -87,6 +87,13 @@ public class MainMenu : MonoBehaviour
 
 				_starsTRS.GetChild(ii).gameObject.SetActive(true);
 			}
+		}
+
+		// The last unlocked encounter has stars only once the last encounter is cleared.
+		int last = Mathf.Min(GameData.currentEncounter, GameData.totalEncounters) - 1;
+		for(int ii=0; ii<GameData.stars[last]; ii++)
+		{
+			encountersContent.transform.GetChild(last).GetChild(1).GetChild(ii).gameObject.SetActive(true);
 		}
 	}
 
@@ -132,7 +139,7 @@ public class MainMenu : MonoBehaviour
 	public void onTTButton()
 	{
 		playButtonSound();
-		Application.OpenURL("www.twitter.com/belratia");
+		Application.OpenURL("https://www.twitter.com/belratia");
 	}
 
 	#endregion open_url
@@ -141,6 +148,8 @@ public class MainMenu : MonoBehaviour
 	{
 		playButtonSound();
 		
+		// Stops a slide still under way, which would otherwise pull against this one forever.
+		StopAllCoroutines();
 		StartCoroutine(slideEncountersMenu(false));
 		
 	}
@@ -188,6 +197,7 @@ public class MainMenu : MonoBehaviour
 	public void onOptionBack()
 	{
 		playButtonSound();
+		StopAllCoroutines();
 		StartCoroutine(slideOptionsMenu(false));
 		// Options are only saved to PlayerPrefs when leaving the options menu by this path.
 		GameData.StoreOptionsData();

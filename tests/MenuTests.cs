@@ -36,6 +36,12 @@ public class MenuTests
 		Assert.Equal(2, Engine.LoadedLevel);
 		Assert.Equal(3, GameData.enemy.Level);
 		Assert.Equal(1, GameData.gameMode);
+
+		// Once the last encounter is cleared, every button is unlocked and shows its stars.
+		Play.Start(1, ("encounter", GameData.totalEncounters + 1), ("stars25", 3));
+		Play.Do("click onEncounterClick", "wait 1");
+		Assert.Equal(3, Stars(25));
+		Assert.False(GameObject.Find("Encounter25").transform.GetChild(2).gameObject.activeSelf);
 	}
 
 	[Fact]

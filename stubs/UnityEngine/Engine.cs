@@ -157,6 +157,8 @@ namespace UnityEngine
 			return c;
 		}
 
+		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
+
 		internal void Call(string method)
 		{
 			MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
