@@ -61,13 +61,14 @@ public class LeaderboardTests
 		Assert.False(Play.Active("Leaderboard") || Play.Active("Loading"));
 
 		// A failed read of the player's score, then of the board's scores.
-		Environment.SetEnvironmentVariable("FB_SCORES", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-		File.WriteAllText(Environment.GetEnvironmentVariable("FB_SCORES"), "ann.lee\tAnn Lee\tfast\n");
+		string scores = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+		Environment.SetEnvironmentVariable("FB_SCORES", scores);
+		File.WriteAllText(scores, "ann.lee\tAnn Lee\tfast\n");
 		OpenBoard("Ann Lee", 100);
 		Assert.False(Play.Active("Leaderboard") || Play.Active("Loading"));
-		File.Delete(Environment.GetEnvironmentVariable("FB_SCORES"));
+		File.Delete(scores);
 		OpenBoard("Ann Lee", 100);
-		File.WriteAllText(Environment.GetEnvironmentVariable("FB_SCORES"), "ann.lee\tAnn Lee\tfast\n");
+		File.WriteAllText(scores, "ann.lee\tAnn Lee\tfast\n");
 		Play.Do("click loadScores");
 		Assert.False(Play.Active("Leaderboard"));
 	}
