@@ -141,22 +141,22 @@ public class EncountersGame : MonoBehaviour
             level = GameData.selectedEncounter;
             GameData.enemy = new Enemy(level);
             GameData.players = new Character[5];
-            GameData.players[0] = new Character(level, 0);
-            GameData.players[1] = new Character(level, 1);
-            GameData.players[2] = new Character(level, 2);
-            GameData.players[3] = new Character(level, 3);
-            GameData.players[4] = new Character(level, 4);
+            GameData.players[0] = new Character(level, Character.Warrior);
+            GameData.players[1] = new Character(level, Character.Paladin);
+            GameData.players[2] = new Character(level, Character.Rogue);
+            GameData.players[3] = new Character(level, Character.Archer);
+            GameData.players[4] = new Character(level, Character.Mage);
         }
         else
         {
             level = 10;
             GameData.enemy = new Enemy(level);
             GameData.players = new Character[5];
-            GameData.players[0] = new Character(level, 0);
-            GameData.players[1] = new Character(level, 1);
-            GameData.players[2] = new Character(level, 2);
-            GameData.players[3] = new Character(level, 3);
-            GameData.players[4] = new Character(level, 4);
+            GameData.players[0] = new Character(level, Character.Warrior);
+            GameData.players[1] = new Character(level, Character.Paladin);
+            GameData.players[2] = new Character(level, Character.Rogue);
+            GameData.players[3] = new Character(level, Character.Archer);
+            GameData.players[4] = new Character(level, Character.Mage);
             GameData.enemy.HealthPoints = 100000;
             GameData.enemy.MaxHealthPoints = 100000;
             for (int i = 0; i < GameData.players.Length; i++)

@@ -24,19 +24,19 @@ public class Skill
 		timer = 0;
 
 		switch (type) {
-		case 1:
+		case LowHeal:
 			cooldown= 1.0f;
 			break;
-		case 2:
+		case HighHeal:
 			cooldown=3.0f;
 			break;
-		case 3:
+		case AOEHeal:
 			cooldown=8.0f;
 			break;
-		case 4:
+		case GrowHeal:
 			cooldown=10.0f;
 			break;
-		case 5:
+		case Ressurect:
 			cooldown=12.0f;
 			break;
 		}
@@ -54,19 +54,19 @@ public class Skill
 
 		switch (type) 
 		{
-		case 1:
+		case LowHeal:
 			heal = Random.Range(15,21);
 			break;
-		case 2:
+		case HighHeal:
 			heal = 60;
 			break;
-		case 3:
+		case AOEHeal:
 			heal = Random.Range(10,21);
 			break;
-		case 4:
+		case GrowHeal:
 			heal = 10;
 			break;
-		case 5:
+		case Ressurect:
 			heal = -1;
 			break;
 		}
