@@ -516,7 +516,7 @@ public class EncountersGame : MonoBehaviour
             // in HealOverTime, so Heal must not start another for them.
             if (skillType != 2 && skillType != 3)
             {
-                StartCoroutine(StartCoolDOwn(skillType));
+                StartCoroutine(StartCoolDown(skillType));
             }
         }
     }
@@ -526,7 +526,7 @@ public class EncountersGame : MonoBehaviour
     /// </summary>
     private IEnumerator HealOverTime(int character, int time)
     {
-        StartCoroutine(StartCoolDOwn(3));
+        StartCoroutine(StartCoolDown(3));
         // Copies the selected skill now, because onCharClick resets current_skill to -1 right
         // after starting this coroutine.
         int GrowHealIdx = current_skill;
@@ -551,7 +551,7 @@ public class EncountersGame : MonoBehaviour
     /// Counts down in whole seconds and stops counting while paused; skills[skillIdx].timer is what
     /// onSkillButton1Up checks to allow reuse.
     /// </summary>
-    private IEnumerator StartCoolDOwn(int skillIdx)
+    private IEnumerator StartCoolDown(int skillIdx)
     {
         playSoundEffect(5, skillIdx);
 
@@ -607,7 +607,7 @@ public class EncountersGame : MonoBehaviour
                     // revived character stops counting toward defeat.
                     deadPlayers.Remove(charIdx);
                     skillButtonSelectedObj[current_skill].SetActive(false);
-                    StartCoroutine(StartCoolDOwn(current_skill));
+                    StartCoroutine(StartCoolDown(current_skill));
                     current_skill = -1;
                 }
             }
@@ -642,7 +642,7 @@ public class EncountersGame : MonoBehaviour
                     // are only selected here and applied in onCharClick.
                     if (ButIdx == 2)
                     {
-                        StartCoroutine(StartCoolDOwn(2));
+                        StartCoroutine(StartCoolDown(2));
                         for (int i = 0; i < GameData.players.Length; i++)
                         {
                             if (GameData.players[i].HealthPoints > 0)

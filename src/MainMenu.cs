@@ -78,14 +78,14 @@ public class MainMenu : MonoBehaviour
 
 			// Stars go on the previous button, child i-1, because stars[i-1] belongs to encounter
 			// i; the last unlocked encounter gets its stars after the loop.
-			GameObject contato = encountersContent.transform.GetChild(i-1).gameObject;
+			GameObject prevBtn = encountersContent.transform.GetChild(i-1).gameObject;
 
-			Transform _starsTRS = contato.transform.GetChild(1);
+			Transform starsTr = prevBtn.transform.GetChild(1);
 			
 			for(int ii=0; ii<GameData.stars[i-1]; ii++)
 			{
 
-				_starsTRS.GetChild(ii).gameObject.SetActive(true);
+				starsTr.GetChild(ii).gameObject.SetActive(true);
 			}
 		}
 
