@@ -23,11 +23,11 @@ public class Character
 		characterClass = charClass;
 		// At level 1, minDamage is 3 * 1.5 = 4.5, maxDamage is 7 * 1.5 = 10.5, and attackDelay is
 		// 0.6 * 2 = 1.2.
-		minDamage = (((((level) * 7f) / 24f) + 2.7083333f));
-		maxDamage = ((((level) / 8f) + 6.875f));
+		minDamage = level * 7f / 24f + 2.7083333f;
+		maxDamage = level / 8f + 6.875f;
 		minDamage = minDamage + (minDamage * .5f);
 		maxDamage = maxDamage + (maxDamage * .5f);
-		attackDelay = ((((level) * -.0083f) + .6083f));
+		attackDelay = level * -.0083f + .6083f;
 		attackDelay *= 2;
 
 		recalcHP(level);
@@ -72,11 +72,11 @@ public class Character
 
 	public void levelUp(){
 		level++;
-		minDamage = (((((level) * 7f) / 24f) + 2.7083333f));
-		maxDamage = ((((level) / 8f) + 6.875f));
+		minDamage = level * 7f / 24f + 2.7083333f;
+		maxDamage = level / 8f + 6.875f;
 		minDamage = minDamage + (minDamage * .5f);
 		maxDamage = maxDamage + (maxDamage * .5f);
-		attackDelay = ((((level) * -.0083f) + .6083f));
+		attackDelay = level * -.0083f + .6083f;
 		attackDelay *= 2;
 	}
 

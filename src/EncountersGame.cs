@@ -410,7 +410,7 @@ public class EncountersGame : MonoBehaviour
             {
                 StartCoroutine(shakeHPbar(character));
             }
-            float percentualHp = ((float)GameData.players[character].HealthPoints) / ((float)GameData.players[character].MaxHealthPoints);
+            float percentualHp = (float)GameData.players[character].HealthPoints / GameData.players[character].MaxHealthPoints;
             // Maps the health fraction linearly onto the right offset: full health gives -220 +
             // 451.2 = 231.2, half gives 5.6, zero gives -220.
             float val = -220.0f + 451.2f * percentualHp;
@@ -451,7 +451,7 @@ public class EncountersGame : MonoBehaviour
         }
         else
         {
-            float percentualHp = ((float)GameData.enemy.HealthPoints) / ((float)GameData.enemy.MaxHealthPoints);
+            float percentualHp = (float)GameData.enemy.HealthPoints / GameData.enemy.MaxHealthPoints;
             // Enemy bar runs from 33.4 at zero health to 344.4 at full; at half health the offset
             // is 33.4 + 311 * 0.5 = 188.9.
             float val = 33.4f + (344.4f - 33.4f) * percentualHp;
@@ -758,7 +758,7 @@ public class EncountersGame : MonoBehaviour
     public void OnFaceBookLeaderboard()
     {
         GameObject requestObj;
-        requestObj = Instantiate(facebookLeaderBoardPopUp) as GameObject;
+        requestObj = Instantiate(facebookLeaderBoardPopUp);
 
         requestObj.transform.parent = GameObject.Find("Canvas").transform;
         requestObj.transform.localScale = Vector3.one;

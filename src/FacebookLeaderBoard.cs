@@ -10,7 +10,7 @@ public class FacebookLeaderBoard : MonoBehaviour {
 
 	void Start(){
 
-		loadingPrefab = Instantiate(loadingPrefab) as GameObject;
+		loadingPrefab = Instantiate(loadingPrefab);
 		loadingPrefab.transform.parent = GameObject.Find("Canvas").transform;
 		loadingPrefab.transform.localPosition = Vector3.zero;
 		loadingPrefab.transform.localScale = Vector3.one;
@@ -156,8 +156,7 @@ public class FacebookLeaderBoard : MonoBehaviour {
 
 	public void OnPostTimeline()
 	{
-		int gameTime = (int)EncountersGame.gameTime;
-		FacebookManager.Instance.PostToWall(gameTime);
+		FacebookManager.Instance.PostToWall((int)EncountersGame.gameTime);
 	}
 
 	public void onBackButton()
